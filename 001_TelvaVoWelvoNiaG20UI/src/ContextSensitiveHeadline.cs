@@ -38,7 +38,7 @@ namespace TelvaVo.WelvoNia.G20.UI
         {
             // Requires a headline to have been set first; currentModeData is null until
             // UpdateHeadline runs.
-            if(currentModeData.mode == OperatingMode.TEMPLATE)
+            if(currentModeData.mode == OperatingMode.Unavailable)
             {
                 SetHint(selectImplementedModeHint);
             }

@@ -58,7 +58,7 @@ namespace TelvaVo.WelvoNia.G20.UI
             ResetInfoToggle();
             // With a template mode selected the mode menu is reopened, steering the user back to
             // pick an implemented mode.
-            if(operatingModeMenu.GetSelectedModeData().mode == OperatingMode.TEMPLATE)
+            if(operatingModeMenu.GetSelectedModeData().mode == OperatingMode.Unavailable)
             {
                 operatingModeMenuToggle.isOn = true;
                 operatingModeMenu.Show(true);
@@ -104,7 +104,7 @@ namespace TelvaVo.WelvoNia.G20.UI
                 {
                     // Only template modes blur the background; the detail button is hidden while
                     // blurred.
-                    BlurBackground((context.Data as OperatingModeData).mode == OperatingMode.TEMPLATE);
+                    BlurBackground((context.Data as OperatingModeData).mode == OperatingMode.Unavailable);
                 }
                 else
                 {
@@ -148,7 +148,7 @@ namespace TelvaVo.WelvoNia.G20.UI
             }
             // The detail button is only offered for an implemented mode and while the panel is
             // visible.
-            ShowDetailButton(show && operatingModeMenu.GetSelectedModeData().mode != OperatingMode.TEMPLATE);
+            ShowDetailButton(show && operatingModeMenu.GetSelectedModeData().mode != OperatingMode.Unavailable);
         }
 
         public void ShowDetailButton(bool show)

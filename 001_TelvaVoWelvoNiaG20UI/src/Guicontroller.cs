@@ -211,7 +211,7 @@ namespace TelvaVo.WelvoNia.G20.UI {
             Simulation.Instance.PackageDispenser.Reset();
             Simulation.Instance.OperatingMode = data.mode;
             // Package creation is offered only for implemented modes.
-            packageMenu.Show(data.mode != OperatingMode.TEMPLATE);
+            packageMenu.Show(data.mode != OperatingMode.Unavailable);
         }
 
         private void SetPanelsVisibilityDuringDetailView(bool isDetailViewActive)

@@ -52,7 +52,7 @@ namespace TelvaVo.WelvoNia.G20.UI {
                 identifier.text = data.identifier;
                 label.SetKey(data.title);
                 // The animator uses this flag to tell template modes from implemented ones.
-                highlightAnimator.SetBool("isImplemented", data.mode != OperatingMode.TEMPLATE);
+                highlightAnimator.SetBool("isImplemented", data.mode != OperatingMode.Unavailable);
             }
         }
 

@@ -73,7 +73,7 @@ namespace TelvaVo.WelvoNia.G20.UI
                         Toggle toggle = toggleObject.GetComponent<Toggle>();
                         toggle.group = group;
                         toggle.onValueChanged.AddListener((bool value) => { OnOperatingModeToggled(value, data); });
-                        if (data.mode != OperatingMode.TEMPLATE)
+                        if (data.mode != OperatingMode.Unavailable)
                         {
                             implementedModeButtons.Add(toggleObject.GetComponent<OperatingModeButton>());
                         }
@@ -100,7 +100,7 @@ namespace TelvaVo.WelvoNia.G20.UI
                 RaiseOperatingModeSelected(data);
                 // The close button is hidden while a template mode is selected, keeping the menu
                 // open until a real mode is chosen.
-                closeButton.gameObject.SetActive(data.mode != OperatingMode.TEMPLATE);
+                closeButton.gameObject.SetActive(data.mode != OperatingMode.Unavailable);
             }
         }
 

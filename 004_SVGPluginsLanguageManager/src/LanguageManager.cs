@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using SVG.Plugins.LanguageManager.Data;
+using SVG.Plugins.LanguageManager.Data.XML;
 using UnityEngine;
 
 
@@ -33,6 +34,15 @@ namespace SVG.Plugins.LanguageManager
 
             Debug.LogWarning($"Language manager initialized with Reader, current language is {CurrentLanguage}");
             _isInitialized = true;
+        }
+
+        /// <summary>
+        /// Starts the manager with the default language and the XML files of the loaded localization settings.
+        /// </summary>
+        public static void Initialize()
+        {
+            CurrentLanguage = DetermineDefaultLanguage();
+            Initialize(new XmlFileReader(XmlLocalization.Instance, CurrentLanguage));
         }
         
 

@@ -26,7 +26,7 @@ namespace TelvaVo.WelvoNia.G20
         // Update is called once per frame
         void Update()
         {
-            if (SingletonBehaviour<Simulation>.Instance.PlaybackState == Simulation.PlaybackStates.Playing)
+            if (SingletonBehaviour<Simulation>.Instance.PlaybackState == PlaybackState.Playing)
             {
                 foreach (var roll in rolls)
                 {
