@@ -95,15 +95,17 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
+        [SerializeField] bool m_Enabled = true, m_IsTrigger;
+        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
     }
 
     /// <summary>World position of its transform; rotation and scale are ignored.</summary>
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = new Vector3(1, 1, 1);
+        [SerializeField] Vector3 m_Center, m_Size = new Vector3(1, 1, 1);
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public Vector3 size { get => m_Size; set => m_Size = value; }
 
         internal bool Overlaps(BoxCollider o)
         {

@@ -183,7 +183,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        bool _enabled = true;
+        [SerializeField] bool _enabled = true;
         internal bool awake, started, onEnabled;
         public bool enabled
         {

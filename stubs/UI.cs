@@ -95,7 +95,8 @@ namespace UnityEngine.UI
 
     public class Text : MonoBehaviour
     {
-        public string text { get; set; } = "";
+        [SerializeField] string m_Text = "";
+        public string text { get => m_Text; set => m_Text = value; }
     }
 
     public class CanvasGroup : MonoBehaviour
@@ -116,7 +117,8 @@ namespace TMPro
 {
     public class TextMeshProUGUI : MonoBehaviour
     {
-        public string text { get; set; } = "";
+        [SerializeField] string m_Text = "";
+        public string text { get => m_Text; set => m_Text = value; }
     }
 }
 
