@@ -33,8 +33,56 @@ namespace SVG.Plugins.LanguageManager.Behaviour
         [Tooltip("Enable to get log output if OnLanguageChanged event is fired")]
         public bool LogEvents;
         
+        private void OnEnable()
+        {
+            LanguageManager.OnLanguageChanged += OnLanguageChangedHandler;
+        }
 
+        private void OnDisable()
+        {
+            LanguageManager.OnLanguageChanged -= OnLanguageChangedHandler;
+        }
 
+        private void Start()
+        {
+            LanguageManager.GetInitialLanguage();
+            FollowManager();
+        }
+
+        private void FollowManager()
+        {
+            CurrentLanguage = LanguageManager.CurrentLanguage;
+            CurrentTranslationDump = LanguageManager.DumpTranslations();
+        }
+
+        /// <summary>
+        /// Runs each action toggle once and turns it off again.
+        /// </summary>
+        private void Update()
+        {
+            if (ForceReset)
+            {
+                ForceReset = false;
+                PlayerPrefs.DeleteKey(LanguageManager.LanguagePlayerPrefsKey);
+                LanguageManager.Initialize();
+                FollowManager();
+            }
+
+            if (ForceLanguageSwitch)
+            {
+                ForceLanguageSwitch = false;
+                LanguageManager.SwitchLanguage(CurrentLanguage);
+            }
+        }
+
+        private void OnLanguageChangedHandler(object sender, System.EventArgs e)
+        {
+            FollowManager();
+            if (LogEvents)
+            {
+                Debug.Log($"OnLanguageChanged: {CurrentLanguage}");
+            }
+        }
     }
    
 }
