@@ -86,7 +86,7 @@ namespace UnityEngine
             {
                 case "click": Click(Find(w[1])); break;
                 case "wait": Frames(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
-                case "drag": Drag(Number(w[1]), Number(w[2])); break;
+                case "drag": Drag(Number(w[1]), Number(w[2]), w.Length > 3 ? Find(w[3]) : null); break;
                 case "scroll": Input.mouseScrollDelta = new Vector2(0, Number(w[1])); Frame(); Input.mouseScrollDelta = Vector2.zero; break;
                 case "pinch": Pinch(Number(w[1])); break;
                 case "set": Member(Find(w[1]), w[2], string.Join(" ", w.Skip(3))); Frame(); break;
@@ -150,10 +150,12 @@ namespace UnityEngine
             return false;
         }
 
-        /// <summary>Button 0 held over a few frames, moving fast in the middle and slowly at the ends, as a hand does.</summary>
-        static void Drag(float dx, float dy)
+        /// <summary>Button 0 held over a few frames, moving fast in the middle and slowly at the ends, as a hand does;
+        /// the pointer is over UI while the drag starts on a UI object.</summary>
+        static void Drag(float dx, float dy, GameObject start)
         {
             float[] steps = { 1, 2, 3, 4, 3, 2, 1 };
+            EventSystem.current.pointerOverUI = start != null && start.transform is RectTransform;
             Input.mouseButton = true;
             Frame();
             foreach (var s in steps)
@@ -163,6 +165,7 @@ namespace UnityEngine
             }
             Input.mouseButton = false;
             Frame();
+            EventSystem.current.pointerOverUI = false;
         }
 
         /// <summary>Two touches moving apart by PIXELS over a few frames.</summary>
