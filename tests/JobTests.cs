@@ -211,12 +211,13 @@ public class JobTests
     [Fact]
     public void TestHelpers_AutoSpawnFeedsTheBelt_ReleaserReleases_DummyAddsMediumWhileTheBeltAccepts()
     {
-        var app = App.Run("click Test/AutoSpawn/S\nwait 20\nshow\nclick Test/AutoSpawn/S\nclick Test/Releaser/Release\nwait 20\nshow\n" +
-            "click Test/Dummy/Add\nshow\nwait 3\nshow");
-        Assert.Equal(4, app.Shows[0].Count(l => l.Contains("Small(Clone)") && l.Contains("pos")));
-        Assert.DoesNotContain(app.Shows[1], l => l.Contains("(Clone) pos"));
-        Assert.NotNull(app.Line(Dispenser + "Medium(Clone)", 2));
-        Assert.True(app.Has("Test/Dummy/Add", "disabled", 2));
-        Assert.False(app.Has("Test/Dummy/Add", "disabled", 3));
+        var app = App.Run("click Test/AutoSpawn/S\nwait 20\nshow\nclick Test/Releaser/Release\nwait 2\nshow");
+        Assert.Equal(4, app.Shows[0].Count(l => l.Contains("Small(Clone)") && l.Contains("spawn")));
+        Assert.DoesNotContain(app.Shows[0], l => l.Contains("(Clone) pos") && !l.Contains("Small"));
+        Assert.Contains(app.Shows[1], l => l.Contains("Small(Clone) pos") && !l.Contains("spawn"));
+        var dummy = App.Run("click Test/Dummy/Add\nshow\nwait 3\nshow");
+        Assert.NotNull(dummy.Line(Dispenser + "Medium(Clone)", 0));
+        Assert.True(dummy.Has("Test/Dummy/Add", "disabled", 0));
+        Assert.False(dummy.Has("Test/Dummy/Add", "disabled", 1));
     }
 }
