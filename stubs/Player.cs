@@ -29,7 +29,7 @@ namespace UnityEngine
                 var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length == 0) continue;
                 try { Command(words); }
-                catch (Exception e) { screen.WriteLine($"error: {e.Message}"); }
+                catch (Exception e) { screen.WriteLine($"error: {e.Message}"); Frame(); }
                 screen.Flush();
             }
         }
