@@ -35,11 +35,8 @@ namespace UnityEngine
             var clone = Clone(source, map);
             foreach (var pair in map.ToList()) if (pair.Key is Component from) CopyFields(from, pair.Value, map);
             clone.name = source.name + "(Clone)";
-            var local = source.transform.localPosition;
-            var world = source.transform.position;
-            clone.transform.SetParent(parent);
-            clone.transform.localRotation = source.transform.localRotation;
-            if (worldPositionStays) clone.transform.position = world; else clone.transform.localPosition = local;
+            clone.transform.SetParent(parent, false);
+            if (worldPositionStays) (clone.transform.position, clone.transform.rotation) = (source.transform.position, source.transform.rotation);
             if (clone.activeInHierarchy) clone.Activate();
             return (T)(object)clone;
         }
@@ -159,13 +156,13 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             if (activeSelf == value) return;
-            bool was = activeInHierarchy;
-            if (!value && was) foreach (var g in Hierarchy(false).ToList()) Engine.Disable(g);
+            if (!value) Deactivate();
             activeSelf = value;
             if (value && activeInHierarchy) Activate();
         }
 
         internal void Activate() { foreach (var g in Hierarchy(false).ToList()) foreach (var c in g.components.ToList()) Engine.Awaken(c); }
+        internal void Deactivate() { foreach (var g in Hierarchy(false).ToList()) Engine.Disable(g); }
     }
 
     public class Component : Object
@@ -354,7 +351,7 @@ namespace UnityEngine
             {
                 if (go.destroyed) continue;
                 var all = go.Hierarchy(true).ToList();
-                if (go.activeInHierarchy) foreach (var g in go.Hierarchy(false).ToList()) Disable(g);
+                go.Deactivate();
                 foreach (var g in all)
                 {
                     foreach (var c in g.components) { if (c is Behaviour b && b.awake) Send(c, "OnDestroy"); c.destroyed = true; Object.live.Remove(c); }
