@@ -140,6 +140,12 @@ public class JobTests
         Assert.True(app.Has("Gui/Headline", "anim=[show]", 3));
         Assert.False(app.Has("Gui/Video", "anim=[show]", 4));
         Assert.True(app.Has("Gui/PackageMenu", "anim=[show]", 4));
+        // Play pressed at the end, before the delayed end event, restarts the video: after autoplay and after background presses.
+        const string replay = "wait 10.2\nclick Gui/Video/Controls/Play\nwait 1.5\nshow";
+        var again = App.Run($"set Gui/Video VideoPanel.togglePlayOnBackgroundPress true\n{video}\n{replay}\nclick Gui/Video/Controls/Skip\n" +
+            $"{video}\nclick Gui/Video/Background\nclick Gui/Video/Background\n{replay}");
+        Assert.True(again.Has("Gui/Video", "playing", 0));
+        Assert.True(again.Has("Gui/Video", "playing", 1));
     }
 
     [Fact]

@@ -32,10 +32,13 @@ namespace TelvaVo.WelvoNia.G20.UI
 
 		public override void Show(bool show, bool immediately = false)
 		{
-			// Any explicit show or hide clears the pending flag so a later coroutine will not
-			// reopen the panel.
+			// Any explicit show or hide clears the pending flag and stops the pending coroutines,
+			// so none of them reopens the panel.
 			if (isWaitingForDelayedActivation)
+			{
 				isWaitingForDelayedActivation = false;
+				StopAllCoroutines();
+			}
 
 			base.Show(show, immediately);
 		}
@@ -47,8 +50,8 @@ namespace TelvaVo.WelvoNia.G20.UI
 
 			yield return new WaitForSeconds(delay);
 
-			// Starting two delays in a row leaves both coroutines running; the first one to finish
-			// shows the panel.
+			// Of two delays started in a row, the first one to finish shows the panel and stops the
+			// other.
 			if (isWaitingForDelayedActivation)
 				Show(true);
 		}

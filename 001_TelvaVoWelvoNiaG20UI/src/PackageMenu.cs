@@ -37,8 +37,8 @@ namespace TelvaVo.WelvoNia.G20.UI
 					// subscription further down throws.
 					Simulation.Instance.Pause(value);
 
-					// Show release toggle if not paused.
-					releaseToggle.GetComponent<Animator>().SetBool("show", !value);
+					// Show release toggle if not paused and packages are active.
+					releaseToggle.GetComponent<Animator>().SetBool("show", !value && Simulation.Instance.PackageDispenser.GetNumberOfActivePackages() > 0);
 				});
 
 			// Register package buttons event

@@ -177,9 +177,9 @@ namespace TelvaVo.WelvoNia.G20.UI
 				// listeners always see a consistent state on autoplay.
 				RaiseEvent(ControlsClosed);
 
-				// Setting isOn already starts playback through the listener. OnPlayToggled(true)
-				// is then called again, which subscribes loopPointReached a second time.
-				playToggle.isOn = true;
+				// The toggle is set without its listener, so OnPlayToggled(true) below starts
+				// playback once.
+				playToggle.SetIsOnWithoutNotify(true);
 				videoTexture.SetActive(true);
 				OnPlayToggled(true);
 			}
@@ -199,8 +199,8 @@ namespace TelvaVo.WelvoNia.G20.UI
 			if (togglePlayOnBackgroundPress ||
 				(startVideoOnBackgroundPress && !hasVideoStarted))
 			{
-				// The player is driven first and the toggle is synced afterwards. Because the
-				// toggle already matches the new state, its callback does not repeat the action.
+				// The player is driven first and the toggle is synced afterwards, without its
+				// callback, so the action is not repeated.
 				OnPlayToggled(!IsPlaying);
 
 				UpdatePlayToggleVisualState();
@@ -218,7 +218,7 @@ namespace TelvaVo.WelvoNia.G20.UI
 		{
 			if (playToggle.isOn != IsPlaying)
 			{
-				playToggle.isOn = IsPlaying;
+				playToggle.SetIsOnWithoutNotify(IsPlaying);
 			}
 		}
 
@@ -276,8 +276,13 @@ namespace TelvaVo.WelvoNia.G20.UI
 
 		private void OnSkipButtonPressed()
 		{
-			// Skipping raises VideoEnded at once and ignores videoEndedDelay.
+			// Skipping stops playback and any pending ended event, and raises VideoEnded at once.
 			player.Stop();
+			playToggle.isOn = false;
+
+			if (delayedVideoEndedCoroutine != null)
+				StopCoroutine(delayedVideoEndedCoroutine);
+
 			RaiseEvent(VideoEnded);
 		}
 
@@ -372,8 +377,9 @@ namespace TelvaVo.WelvoNia.G20.UI
 			player.Pause();
 			player.loopPointReached -= OnVideoLoopPointReached;
 
-			ShowControls(true);
-			// A paused video keeps its controls open until the user acts, with no timeout.
+			// A paused video on a shown panel keeps its controls open until the user acts, with no
+			// timeout; on a hidden one they stay closed.
+			ShowControls(IsShown);
 			StopTimeout();
 
 			RaiseEvent(VideoPaused);
