@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Cinemachine.Addon;
+using SVG.Plugins.LanguageManager;
 using SVG.Plugins.LanguageManager.Data;
 using SVG.Plugins.LanguageManager.Data.XML;
 using UnityEngine;
@@ -124,6 +125,18 @@ public class RuleTests
         Assert.Equal("Titel", first.RetrieveTranslations(SystemLanguage.German)["title"]);
         Assert.Empty(new XmlFileReader(Mappings(), SystemLanguage.German).RetrieveTranslations(SystemLanguage.German));
         Assert.Throws<NullReferenceException>(() => new XmlFileReader(Mappings((SystemLanguage.English, Xml((null, "x")))), SystemLanguage.English));
+    }
+
+    [Fact]
+    public void LanguageManager_InitializeSetsTheLanguageItLoads()
+    {
+        var home = App.NewHome();
+        Directory.CreateDirectory(Path.Combine(home, ".config", "unity3d"));
+        File.WriteAllText(Path.Combine(home, ".config", "unity3d", "prefs"), "UserLanguage=German\n");
+        Environment.SetEnvironmentVariable("HOME", home);
+        typeof(LanguageManager).GetProperty("CurrentLanguage").SetValue(null, SystemLanguage.English);
+        LanguageManager.Initialize(new XmlFileReader(Mappings((SystemLanguage.German, Xml(("title", "Titel"))), (SystemLanguage.English, Xml(("title", "Title")))), SystemLanguage.English));
+        Assert.Equal((SystemLanguage.German, "Titel"), (LanguageManager.CurrentLanguage, LanguageManager.GetText("title")));
     }
 
     [Fact]

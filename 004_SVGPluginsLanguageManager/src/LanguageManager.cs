@@ -23,14 +23,15 @@ namespace SVG.Plugins.LanguageManager
 
 
         /// <summary>
-        /// Replaces any previous reader and its translations. Does not set CurrentLanguage, so it
-        /// keeps whatever value it had before this call.
+        /// Replaces any previous reader and its translations, and sets CurrentLanguage to the
+        /// default language whose translations it loads.
         /// </summary>
         public static void Initialize(ILanguageFileReader reader)
         {
             _reader = reader;
 
-            _translations = _reader.RetrieveTranslations(DetermineDefaultLanguage());
+            CurrentLanguage = DetermineDefaultLanguage();
+            _translations = _reader.RetrieveTranslations(CurrentLanguage);
 
             Debug.LogWarning($"Language manager initialized with Reader, current language is {CurrentLanguage}");
             _isInitialized = true;
