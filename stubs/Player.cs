@@ -32,6 +32,7 @@ namespace UnityEngine
                 catch (Exception e) { screen.WriteLine($"error: {e.Message}"); Frame(); }
                 screen.Flush();
             }
+            foreach (var b in Engine.Running()) Engine.Send(b, "OnApplicationQuit");
         }
 
         static void Frame()

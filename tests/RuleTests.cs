@@ -7,6 +7,7 @@ using Cinemachine.Addon;
 using SVG.Plugins.LanguageManager;
 using SVG.Plugins.LanguageManager.Data;
 using SVG.Plugins.LanguageManager.Data.XML;
+using TelvaVo.WelvoNia.G20;
 using UnityEngine;
 using Xunit;
 
@@ -137,6 +138,20 @@ public class RuleTests
         typeof(LanguageManager).GetProperty("CurrentLanguage").SetValue(null, SystemLanguage.English);
         LanguageManager.Initialize(new XmlFileReader(Mappings((SystemLanguage.German, Xml(("title", "Titel"))), (SystemLanguage.English, Xml(("title", "Title")))), SystemLanguage.English));
         Assert.Equal((SystemLanguage.German, "Titel"), (LanguageManager.CurrentLanguage, LanguageManager.GetText("title")));
+    }
+
+    [Fact]
+    public void Simulation_StartsInTheInspectorsMode_AndADestroyedInstanceIsReplaced()
+    {
+        var holder = new GameObject("simulation");
+        holder.SetActive(false);
+        var simulation = holder.AddComponent<Simulation>();
+        typeof(Simulation).GetField("initialMode", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(simulation, OperatingMode.EnhancedZpa);
+        holder.SetActive(true);
+        Assert.Equal(OperatingMode.EnhancedZpa, simulation.InitialMode);
+        UnityEngine.Object.Destroy(holder);
+        Player.Run(new StringReader(""), TextWriter.Null);
+        Assert.NotNull(Simulation.Instance);
     }
 
     [Fact]

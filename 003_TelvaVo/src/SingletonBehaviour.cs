@@ -8,7 +8,7 @@ public class SingletonBehaviour<T> : MonoBehaviour where T : MonoBehaviour
 {
 	private static object lockObject = new object();
 	/// <summary>
-	/// Set from any instance's OnDestroy and never cleared, so Instance returns null afterwards.
+	/// Set when the application quits and never cleared, so Instance returns null afterwards.
 	/// </summary>
 	private static bool isApplicationQuitting;
 
@@ -42,7 +42,7 @@ public class SingletonBehaviour<T> : MonoBehaviour where T : MonoBehaviour
 		}
 	}
 
-	void OnDestroy()
+	void OnApplicationQuit()
 	{
 		isApplicationQuitting = true;
 	}

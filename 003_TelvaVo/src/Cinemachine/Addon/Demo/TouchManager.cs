@@ -166,7 +166,7 @@ namespace Cinemachine.Addon.Demo
 					disableFirstTouch = true;
 				}
 			}
-			else if(Input.touchCount == 2){
+			else if(Input.touchCount == 2 && !useZoomPinchInStandalone){
 				PinchZoom();
 			}
 			else{
@@ -176,8 +176,8 @@ namespace Cinemachine.Addon.Demo
 
 			if(orbitCinemachine != null)
 			{
-				// With this flag set, pinch runs a second time in the same frame when two touches
-				// are down.
+				// With this flag set, pinch runs here, once a frame, and the two-touch branch above
+				// leaves it out.
 				if(useZoomPinchInStandalone) { PinchZoom(); }
 				CheckScrollOrbit(orbitCinemachine);
 			}

@@ -105,6 +105,7 @@ namespace TelvaVo.WelvoNia.G20
                     Package p = selectedPackage;
                     selectedPackage = e.Package;
                     p.Deselect();
+                    RaisePackageSelectionChanged();
                 }
             }
             else

@@ -111,8 +111,10 @@ namespace TelvaVo.WelvoNia.G20
 
         private void Awake()
         {
-            // Overrides any value set in the inspector, so the run always begins in standard mode.
-            initialMode = OperatingMode.StandardZpa;
+            // A mode left unset in the inspector falls back to standard mode, so the run begins
+            // with a belt.
+            if (initialMode == OperatingMode.Unavailable)
+                initialMode = OperatingMode.StandardZpa;
         }
 
         private void Start()
