@@ -42,8 +42,7 @@ namespace SVG.Plugins.LanguageManager
         /// </summary>
         public static void Initialize()
         {
-            CurrentLanguage = DetermineDefaultLanguage();
-            Initialize(new XmlFileReader(XmlLocalization.Instance, CurrentLanguage));
+            Initialize(new XmlFileReader(XmlLocalization.Instance, DetermineDefaultLanguage()));
         }
         
 
