@@ -75,16 +75,19 @@ public class RuleTests
         Assert.Equal(new[] { "Paused", "Playing", "Paused" }, app.Gets);
     }
 
+    /// <summary>A new HOME whose player prefs hold the stored language.</summary>
+    static string HomeWithLanguage(string stored)
+    {
+        var home = App.NewHome();
+        Directory.CreateDirectory(Path.Combine(home, ".config", "unity3d"));
+        File.WriteAllText(Path.Combine(home, ".config", "unity3d", "prefs"), "UserLanguage=" + stored + "\n");
+        return home;
+    }
+
     [Fact]
     public void LanguageManager_RestoresTheStoredLanguage_UnknownFallsBackToTheSystem_GarbageShowsKeys()
     {
-        string Headline(string stored, string lang)
-        {
-            var home = App.NewHome();
-            Directory.CreateDirectory(Path.Combine(home, ".config", "unity3d"));
-            File.WriteAllText(Path.Combine(home, ".config", "unity3d", "prefs"), "UserLanguage=" + stored + "\n");
-            return App.Run("show", lang, home).Line("Gui/Headline/Text");
-        }
+        string Headline(string stored, string lang) => App.Run("show", lang, HomeWithLanguage(stored)).Line("Gui/Headline/Text");
         Assert.Contains("Modus 1", Headline("German", "en_US.UTF-8"));
         Assert.Contains("Mode 1", Headline("Unknown", "en_US.UTF-8"));
         Assert.Contains("Modus 1", Headline("Unknown", "de_DE.UTF-8"));
@@ -131,10 +134,7 @@ public class RuleTests
     [Fact]
     public void LanguageManager_InitializeSetsTheLanguageItLoads()
     {
-        var home = App.NewHome();
-        Directory.CreateDirectory(Path.Combine(home, ".config", "unity3d"));
-        File.WriteAllText(Path.Combine(home, ".config", "unity3d", "prefs"), "UserLanguage=German\n");
-        Environment.SetEnvironmentVariable("HOME", home);
+        Environment.SetEnvironmentVariable("HOME", HomeWithLanguage("German"));
         typeof(LanguageManager).GetProperty("CurrentLanguage").SetValue(null, SystemLanguage.English);
         LanguageManager.Initialize(new XmlFileReader(Mappings((SystemLanguage.German, Xml(("title", "Titel"))), (SystemLanguage.English, Xml(("title", "Title")))), SystemLanguage.English));
         Assert.Equal((SystemLanguage.German, "Titel"), (LanguageManager.CurrentLanguage, LanguageManager.GetText("title")));
