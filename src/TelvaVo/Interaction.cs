@@ -28,7 +28,7 @@ namespace TelvaVo
 				var touch = Input.GetTouch(0);
 				if(touch.phase == TouchPhase.Began)
 				{
-					return IsPointerOverUI(Input.GetTouch(0).fingerId);
+					return IsPointerOverUI(touch.fingerId);
 				}
 			}
 			return false;

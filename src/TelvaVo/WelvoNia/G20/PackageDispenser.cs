@@ -102,9 +102,9 @@ namespace TelvaVo.WelvoNia.G20
                 {
                     // selectedPackage is replaced before Deselect is called, so the echoed event
                     // falls into the early return instead of clearing the new selection.
-                    Package p = selectedPackage;
+                    Package previouslySelected = selectedPackage;
                     selectedPackage = e.Package;
-                    p.Deselect();
+                    previouslySelected.Deselect();
                     RaisePackageSelectionChanged();
                 }
             }

@@ -20,13 +20,12 @@ namespace TelvaVo.WelvoNia.G20
             {
                 rolls[i - 1] = allChildren[i];
             }
-            allChildren = null;
         }
 
         // Update is called once per frame
         void Update()
         {
-            if (SingletonBehaviour<Simulation>.Instance.PlaybackState == PlaybackState.Playing)
+            if (Simulation.Instance.PlaybackState == PlaybackState.Playing)
             {
                 foreach (var roll in rolls)
                 {

@@ -26,7 +26,7 @@ namespace TelvaVo.WelvoNia.G20
         /// Packages add AccelerationDirection * CurrentSpeed * deltaTime each frame, so at speed
         /// 0.3 and 60 frames per second a package moves 0.005 units along x per frame.
         /// </summary>
-        private Vector3 accelerationDirection = new Vector3(1, 0, 0);
+        private Vector3 accelerationDirection = Vector3.right;
         protected List<Package> activePackages = new List<Package>();
         protected bool acceptsPackages = true;
 

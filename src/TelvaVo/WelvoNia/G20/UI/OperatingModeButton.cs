@@ -39,7 +39,6 @@ namespace TelvaVo.WelvoNia.G20.UI {
         private void OnContextChanged(object sender, System.EventArgs e)
         {
             Debug.Log("settings context " + name);
-            var data = (sender as InfoPanelContext).Data;
         }
 
         private void UpdateRepresentation(OperatingModeData data)
